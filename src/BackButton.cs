@@ -1,0 +1,4 @@
+public class BackButton : Singleton<BackButton>
+{
+    public bool isPauseEnabled;
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+// Ship movement. enable names the type; nothing calls a member of it.
+public class newmove : MonoBehaviour
+{
+}
