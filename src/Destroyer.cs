@@ -32,9 +32,6 @@ public class Destroyer : MonoBehaviour
     [SerializeField] private float movementSpeed;
     public GamePlayUIManger gamePlayUIManger;
 
-    private Transform explosionTransform;
-    private Transform bonusStarTransform;
-
     private int explosionCounter;
     private int bonusStarCounter;
     /// <summary>
@@ -100,6 +97,7 @@ public class Destroyer : MonoBehaviour
     {
         yield return new WaitForSecondsRealtime(1.7f);
         GetComponent<Animator>().enabled = true;
+        StartCoroutine("boss1");
     }
     void offscreen()
     {
@@ -309,25 +307,17 @@ public class Destroyer : MonoBehaviour
 
             if (count <= 0 && gameObject.GetComponent<SpriteRenderer>().enabled) 
             {
-                // explosionTransform is the boss's own transform, so each assignment moves the
-                // boss. From (x, y) this explodes at (x,y), (x+1,y) and (x,y), then moves up one.
-                // Two passes leave the boss at (x, y+2) with z at 0.
-                explosionTransform = gameObject.transform;
+                // Two rows of explosions at x, x+1 and x-1: one at the boss's y, one a unit above.
                 for (explosionCounter = 0; explosionCounter < 2; explosionCounter++)
                 {
-                    Instantiate(dieexplosion, explosionTransform.position, Quaternion.identity);
+                    Instantiate(dieexplosion, transform.position + new Vector3(0, explosionCounter, 0), Quaternion.identity);
                     
-                    explosionTransform.position = new Vector3(transform.position.x + 1, transform.position.y);
-                    Instantiate(dieexplosion, explosionTransform.position, Quaternion.identity);
+                    Instantiate(dieexplosion, transform.position + new Vector3(1, explosionCounter, 0), Quaternion.identity);
                     
-                    explosionTransform.position = new Vector3(transform.position.x - 1, transform.position.y);
-                    Instantiate(dieexplosion, explosionTransform.position, Quaternion.identity);
-                    
-                    explosionTransform = transform;
-                    explosionTransform.position = new Vector3(transform.position.x, transform.position.y + 1);
+                    Instantiate(dieexplosion, transform.position + new Vector3(-1, explosionCounter, 0), Quaternion.identity);
                 }
             
-                // These offsets are measured from the boss's moved position.
+                // These offsets are measured from where the boss died.
                 Instantiate(starsobject, transform.position + new Vector3(1, 2, 0), Quaternion.identity);
                 Instantiate(starsobject, transform.position + new Vector3(0, 1, 0), Quaternion.identity);
                 Instantiate(starsobject, transform.position + new Vector3(-1, 0, 0), Quaternion.identity);
@@ -404,25 +394,16 @@ public class Destroyer : MonoBehaviour
     {
         for (bonusStarCounter = 0; bonusStarCounter <= 4; bonusStarCounter++)
         {
-            // bonusStarTransform is the boss's own transform. Every assignment moves the boss, and
-            // the next offset is taken from the moved position, so positions accumulate across all
-            // 25 stars.
-            bonusStarTransform = transform;
+            // One row of five stars per unit above where the boss died, 2 units apart.
+            Instantiate(starsobject, new Vector3(transform.position.x, transform.position.y + bonusStarCounter), Quaternion.identity);
 
-            bonusStarTransform.position = new Vector3(transform.position.x, transform.position.y + bonusStarCounter);
-            Instantiate(starsobject, bonusStarTransform.position, Quaternion.identity);
+            Instantiate(starsobject, new Vector3(transform.position.x + 2, transform.position.y + bonusStarCounter), Quaternion.identity);
 
-            bonusStarTransform.position = new Vector3(transform.position.x + 2, transform.position.y + bonusStarCounter);
-            Instantiate(starsobject, bonusStarTransform.position, Quaternion.identity);
+            Instantiate(starsobject, new Vector3(transform.position.x + 4, transform.position.y + bonusStarCounter), Quaternion.identity);
 
-            bonusStarTransform.position = new Vector3(transform.position.x + 4, transform.position.y + bonusStarCounter);
-            Instantiate(starsobject, bonusStarTransform.position, Quaternion.identity);
+            Instantiate(starsobject, new Vector3(transform.position.x - 2, transform.position.y + bonusStarCounter), Quaternion.identity);
 
-            bonusStarTransform.position = new Vector3(transform.position.x - 2, transform.position.y + bonusStarCounter);
-            Instantiate(starsobject, bonusStarTransform.position, Quaternion.identity);
-
-            bonusStarTransform.position = new Vector3(transform.position.x - 4, transform.position.y + bonusStarCounter);
-            Instantiate(starsobject, bonusStarTransform.position, Quaternion.identity);
+            Instantiate(starsobject, new Vector3(transform.position.x - 4, transform.position.y + bonusStarCounter), Quaternion.identity);
         }
     }
     private void DestroyBoss()
