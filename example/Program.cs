@@ -30,8 +30,7 @@ player.laser = new AudioClip { name = "shot" };
 
 var enemy = new GameObject("Enemy1") { tag = "enemy" };
 enemy.transform.position = new Vector3(-2, 3);
-var enemyScript = Enemy(enemy, 3);
-enemyScript.enemey1 = true;
+Enemy(enemy, 3).enemey1 = true;
 
 var boss = new GameObject("Boss") { tag = "enemy" };
 boss.transform.parent = new GameObject("Wave").transform;
