@@ -294,6 +294,9 @@ public class Destroyer : MonoBehaviour
             playerenter.enemy += 1.0f;
             playerenter.score += 70;
             Destroy(this.gameObject);
+            // The engine removes the object at the end of the frame; disabled, it gets no more
+            // physics steps before then, so its death is handled once.
+            enabled = false;
         }
 
         if (enemey4)
@@ -338,6 +341,7 @@ public class Destroyer : MonoBehaviour
                 playerenter.score += 200;
 
                 Destroy(this.gameObject);
+                enabled = false;
 
             }
 

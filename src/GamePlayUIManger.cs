@@ -45,13 +45,15 @@ public class GamePlayUIManger : MonoBehaviour
     private System.Collections.IEnumerator MoveOutOfScreen()
     {
         yield return new WaitForSecondsRealtime(7);
-        // Needs an object tagged Player. The tween also sets its z to 0.
+        // Needs the ship tagged Player. The tween also sets its z to 0.
         player = GameObject.FindWithTag("Player");
         playerTransform = player.transform;
         Vector3 destinationCoordinates = new Vector3(playerTransform.position.x, 12);
         playerTransform.DOMove(destinationCoordinates, 2).OnComplete(ShowVictoryPanel);
-        // Muted so the repeating shot sound stops during the fly-out.
+        // Muted so the repeating shot sound stops during the fly-out. The ship's Update is
+        // stopped too, as it would unmute the source on the next frame.
         player.GetComponent<AudioSource>().mute = true;
+        player.GetComponent<dragobject>().enabled = false;
         
 
     }

@@ -61,7 +61,7 @@ public abstract class SceneTest
         return enemy;
     }
 
-    /// <summary>The Canvas with the UI manager, the back button and a "Player" for the victory.</summary>
+    /// <summary>The Canvas with the UI manager, the back button and the ship for the victory.</summary>
     protected static GamePlayUIManger Ui()
     {
         var ui = Make("Canvas", tag: "Canvas").AddComponent<GamePlayUIManger>();
@@ -69,7 +69,7 @@ public abstract class SceneTest
         ui.firstLifeIcon = Make("FirstLifeIcon");
         ui.secondLifeIcon = Make("SecondLifeIcon");
         Make("BackButton").AddComponent<BackButton>();
-        Make("Player", 1, -3, "Player").AddComponent<AudioSource>();
+        Ship();
         return ui;
     }
 
