@@ -13,7 +13,7 @@ public class Destroyer : MonoBehaviour
     /// Static, so every enemy shares it, and it resets whenever any enemy starts.
     /// </summary>
     public static bool go = false;
-    private float curntcount, calccount;
+    private float startcount, calccount;
     public float count;
     public GameObject colorsprite;
     private Vector2 min;
@@ -43,7 +43,7 @@ public class Destroyer : MonoBehaviour
     {
         // Starting health, kept as the denominator of the health ratio. A zero starting count
         // gives no usable ratio.
-        curntcount = count;
+        startcount = count;
         go = false;
         ren = GetComponent<Renderer>();
         if (enemey1) StartCoroutine("bulitgo");
@@ -195,7 +195,7 @@ public class Destroyer : MonoBehaviour
         {
             StartCoroutine("colorchange");
             count = count - 50;
-            calccount = count / curntcount;
+            calccount = count / startcount;
             Healthbar(calccount);
         }
         else if (col.gameObject.tag == "bullet1")
@@ -206,7 +206,7 @@ public class Destroyer : MonoBehaviour
             go = true;
             StartCoroutine("colorchange");
             count -= 0.75f;
-            calccount = count / curntcount;
+            calccount = count / startcount;
             Healthbar(calccount);
         }
         else if (col.gameObject.tag == "bullet2")
@@ -215,7 +215,7 @@ public class Destroyer : MonoBehaviour
 
             StartCoroutine("colorchange");
             count -= 1f;
-            calccount = count / curntcount;
+            calccount = count / startcount;
             Healthbar(calccount);
         }
         else if (col.gameObject.tag == "bullet3")
@@ -224,7 +224,7 @@ public class Destroyer : MonoBehaviour
 
             StartCoroutine("colorchange");
             count -= 1.25f;
-            calccount = count / curntcount;
+            calccount = count / startcount;
             Healthbar(calccount);
         }
         else if (col.gameObject.tag == "bullet4")
@@ -232,7 +232,7 @@ public class Destroyer : MonoBehaviour
             col.gameObject.SetActive(false);
             StartCoroutine("colorchange");
             count -= 1.5f;
-            calccount = count / curntcount;
+            calccount = count / startcount;
             Healthbar(calccount);
         }
         else if (col.gameObject.tag == "bullet5")
@@ -240,7 +240,7 @@ public class Destroyer : MonoBehaviour
             col.gameObject.SetActive(false);
             StartCoroutine("colorchange");
             count -= 1.75f;
-            calccount = count / curntcount;
+            calccount = count / startcount;
             Healthbar(calccount);
         }
         else if (col.gameObject.tag == "rocket")
@@ -248,7 +248,7 @@ public class Destroyer : MonoBehaviour
             col.gameObject.SetActive(false);
             StartCoroutine("colorchange");
             count = count - 4f;
-            calccount = count / curntcount;
+            calccount = count / startcount;
             Healthbar(calccount);
         }
         else if (col.gameObject.tag == "laser")
@@ -257,7 +257,7 @@ public class Destroyer : MonoBehaviour
             // it overlaps.
             count = count - 6f;
             StartCoroutine("colorchange");
-            calccount = count / curntcount;
+            calccount = count / startcount;
             Healthbar(calccount);
         }
         else if (col.gameObject.tag == "shield" && !enemey4)
@@ -276,7 +276,7 @@ public class Destroyer : MonoBehaviour
         {
             count = count - 0.4f;
             StartCoroutine("colorchange");
-            calccount = count / curntcount;
+            calccount = count / startcount;
             Healthbar(calccount);
         }
 
@@ -329,7 +329,7 @@ public class Destroyer : MonoBehaviour
 
                 // In the scene named "chalenge", only a boss that started with 850 health triggers
                 // the bonus stars and the victory sequence.
-                if (Application.loadedLevelName != "chalenge" || curntcount == 850)
+                if (Application.loadedLevelName != "chalenge" || startcount == 850)
                 {
                     SpawnBonusStars();
 
