@@ -388,7 +388,7 @@ public class Destroyer : MonoBehaviour
     
     private void ShowVictoryMenu()
     {
-        Instantiate(victor, new Vector3(0, 0, 0), Quaternion.identity);
+        Instantiate(victor, Vector3.zero, Quaternion.identity);
         Singleton<BackButton>.instance.isPauseEnabled = true;
         PlayerPrefs.SetInt("rate counter", PlayerPrefs.GetInt("rate counter") + 1);
         restart.pausego = false;

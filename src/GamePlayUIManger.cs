@@ -28,7 +28,7 @@ public class GamePlayUIManger : MonoBehaviour
         StartCoroutine(SetTimeScale());
         OnBossDeath();
             
-        Instantiate(victoryPanel, new Vector3(0, 0, 0), Quaternion.identity);
+        Instantiate(victoryPanel, Vector3.zero, Quaternion.identity);
         Singleton<BackButton>.instance.isPauseEnabled = true;
         PlayerPrefs.SetInt("rate counter", PlayerPrefs.GetInt("rate counter") + 1);
         restart.pausego = false;

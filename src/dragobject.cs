@@ -164,7 +164,7 @@ public class dragobject : MonoBehaviour
     System.Collections.IEnumerator lasergo()
     {
         yield return new WaitForSecondsRealtime(0.1f);
-        Instantiate(bulit[3], transform.position, Quaternion.Euler(0, 0, 0));
+        Instantiate(bulit[3], transform.position, Quaternion.identity);
         yield return new WaitForSecondsRealtime(5.9f);
         laseractive = false;
         StopCoroutine("lasergo");
