@@ -101,7 +101,6 @@ public class Destroyer : MonoBehaviour
     }
     void offscreen()
     {
-        Vector2 max = Camera.main.ViewportToWorldPoint(new Vector2(1, 1));
         Vector2 min = Camera.main.ViewportToWorldPoint(new Vector2(0, 0));
         if (transform.position.y < min.y)
         {

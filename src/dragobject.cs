@@ -269,7 +269,6 @@ public class dragobject : MonoBehaviour
         {
             if (Input.GetTouch(0).phase == TouchPhase.Moved)
             {
-                Touch touch = Input.GetTouch(0);
                 Vector2 touchDeltaPosition = Input.GetTouch(0).deltaPosition;
                 Vector2 pos = transform.position;
                 // Clamping happens before the translate, so one step can carry the ship past the
